@@ -117,10 +117,9 @@ namespace WithSettingRule
 
         private bool CompareTextWithColon(string input, string pattern)
         {
-            // Either an ASCII colon or a full-width colon is accepted after the wording. IsMatch
-            // is not anchored, so the wording may appear anywhere in the summary text, not only at
-            // its start.
-            string pattern2 = pattern + "[:：]";
+            // Either an ASCII colon or a full-width colon is accepted after the wording, which
+            // must stand at the start of the summary text.
+            string pattern2 = "^" + pattern + "[:：]";
             return Regex.IsMatch(input, pattern2, RegexOptions.Singleline);
         }
         //文档是否正确
@@ -142,8 +141,9 @@ namespace WithSettingRule
                 if (!flag)
                 {
                     // Only properties whose own access is public or internal, as enabled in
-                    // settings, are checked. Private and protected properties are skipped.
-                    flag = element.ElementType == ElementType.Property &&
+                    // settings, are checked. Private and protected properties are skipped, and so
+                    // is a property with no doc comment.
+                    flag = element.Header != null && element.ElementType == ElementType.Property &&
                            (settings.IncludePublic && element.AccessModifier == AccessModifierType.Public ||
                            settings.IncludeInternal && element.AccessModifier == AccessModifierType.Internal);
                     if (flag)
