@@ -125,28 +125,25 @@ namespace WithSettingRule
         //文档是否正确
         private bool CheckDocumentationForElement(CsElement element, CsElement parentElement, WithSettingRule.MyDocRule.AnalyzerSettings settings)
         {
-            //是否取消解析
-            bool flag = base.Cancel;
             bool result;
+            //是否取消解析
             // Returning false stops the walk once the analysis has been cancelled.
-            if (flag)
+            if (base.Cancel)
             {
                 result = false;
             }
             else
             {
                 //是否是自动生成的
-                flag = element.Generated;
-                //是否是解析项目设置的范围的修饰符的节点
-                if (!flag)
+                if (!element.Generated)
                 {
+                    //是否是解析项目设置的范围的修饰符的节点
                     // Only properties whose own access is public or internal, as enabled in
-                    // settings, are checked. Private and protected properties are skipped, and so
-                    // is a property with no doc comment.
-                    flag = element.Header != null && element.ElementType == ElementType.Property &&
-                           (settings.IncludePublic && element.AccessModifier == AccessModifierType.Public ||
-                           settings.IncludeInternal && element.AccessModifier == AccessModifierType.Internal);
-                    if (flag)
+                    // settings, are checked. Private and protected properties are skipped.
+                    // A property with no doc comment is skipped too.
+                    if (element.Header != null && element.ElementType == ElementType.Property &&
+                        (settings.IncludePublic && element.AccessModifier == AccessModifierType.Public ||
+                        settings.IncludeInternal && element.AccessModifier == AccessModifierType.Internal))
                     {
                         ParseHeader(element, element.Header, element.LineNumber, false);
                     }
@@ -188,19 +185,16 @@ namespace WithSettingRule
             result.IncludeInternal =  true;
             result.IncludePublic = true;
             //判断是否存在
-            bool flag = document.Settings != null;
-            if (flag)
+            if (document.Settings != null)
             {
                 // A setting that is missing or is not a boolean leaves its default unchanged.
                 BooleanProperty booleanProperty = document.Settings.GetAddInSetting(this, "IncludePublic") as BooleanProperty;
-                bool flag2 = booleanProperty != null;
-                if (flag2)
+                if (booleanProperty != null)
                 {
                     result.IncludePublic = booleanProperty.Value;
                 }
                 booleanProperty = (document.Settings.GetAddInSetting(this, "IncludeInternal") as BooleanProperty);
-                flag2 = (booleanProperty != null);
-                if (flag2)
+                if (booleanProperty != null)
                 {
                     result.IncludeInternal = booleanProperty.Value;
                 }
