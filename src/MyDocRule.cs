@@ -73,26 +73,26 @@ namespace WithSettingRule
                                 && property.SetAccessor.AccessModifier == AccessModifierType.Private 
                                 && property.SetAccessor.Declaration.ContainsModifier(CsTokenType.Private) == false)) == false)
                     {
-                        var s = headerSummaryForGetAccessor;
+                        var wording = headerSummaryForGetAccessor;
                         // Leading whitespace and line breaks from the doc comment are trimmed
                         // before matching.
-                        string str = node.InnerText.TrimStart();
-                        if (this.CompareTextWithColon(str, s) == false)
+                        string summary = node.InnerText.TrimStart();
+                        if (this.CompareTextWithColon(summary, wording) == false)
                         {
                             this.AddViolation(property, Rules.PropertySummaryDocumentationMustMatchAccessors, new object[]
                             {
-                               s
+                               wording
                             });
                         }
                     }
                     else
                     {
-                        string str2 = headerSummaryForGetAndSetAccessor;
-                        if (this.CompareTextWithColon(node.InnerText.TrimStart(new char[0]), str2) == false)
+                        string wording = headerSummaryForGetAndSetAccessor;
+                        if (this.CompareTextWithColon(node.InnerText.TrimStart(), wording) == false)
                         {
                             this.AddViolation(property, Rules.PropertySummaryDocumentationMustMatchAccessors, new object[]
                             {
-                                str2
+                                wording
                             });
                         }
                     }
@@ -101,12 +101,12 @@ namespace WithSettingRule
                 {
                     if (null != property.SetAccessor)
                     {
-                        var str3 = headerSummaryForSetAccessor;
-                        if (this.CompareTextWithColon(node.InnerText.TrimStart(new char[0]), str3) == false)
+                        var wording = headerSummaryForSetAccessor;
+                        if (this.CompareTextWithColon(node.InnerText.TrimStart(), wording) == false)
                         {
                             this.AddViolation(property, Rules.PropertySummaryDocumentationMustMatchAccessors, new object[]
                             {
-                                str3
+                                wording
                             });
                         }
                     }
