@@ -61,6 +61,9 @@ namespace WithSettingRule
             XmlNode node = doc.SelectSingleNode("root/summary");
             if (node != null)
             {
+                // Leading whitespace and line breaks from the doc comment are trimmed
+                // before matching.
+                string summary = node.InnerText.TrimStart();
                 if (null != property.GetAccessor)
                 {
                     // The read-only wording is expected when there is no setter, or when the
@@ -74,9 +77,6 @@ namespace WithSettingRule
                                 && property.SetAccessor.Declaration.ContainsModifier(CsTokenType.Private) == false)) == false)
                     {
                         var wording = headerSummaryForGetAccessor;
-                        // Leading whitespace and line breaks from the doc comment are trimmed
-                        // before matching.
-                        string summary = node.InnerText.TrimStart();
                         if (this.CompareTextWithColon(summary, wording) == false)
                         {
                             this.AddViolation(property, Rules.PropertySummaryDocumentationMustMatchAccessors, new object[]
@@ -88,7 +88,7 @@ namespace WithSettingRule
                     else
                     {
                         string wording = headerSummaryForGetAndSetAccessor;
-                        if (this.CompareTextWithColon(node.InnerText.TrimStart(), wording) == false)
+                        if (this.CompareTextWithColon(summary, wording) == false)
                         {
                             this.AddViolation(property, Rules.PropertySummaryDocumentationMustMatchAccessors, new object[]
                             {
@@ -102,7 +102,7 @@ namespace WithSettingRule
                     if (null != property.SetAccessor)
                     {
                         var wording = headerSummaryForSetAccessor;
-                        if (this.CompareTextWithColon(node.InnerText.TrimStart(), wording) == false)
+                        if (this.CompareTextWithColon(summary, wording) == false)
                         {
                             this.AddViolation(property, Rules.PropertySummaryDocumentationMustMatchAccessors, new object[]
                             {
